@@ -21,6 +21,7 @@ namespace KbdUtil.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "kbdutil-" + Guid.NewGuid().ToString("N"));
         public string Arch = "x86";
         public string Lang;
+        public string Windows;
         public int ExitCode;
 
         public StandInWindows()
@@ -75,6 +76,7 @@ namespace KbdUtil.Tests
             psi.EnvironmentVariables.Remove("LANG");
             if (this.Lang != null)
                 psi.EnvironmentVariables["LANG"] = this.Lang;
+            psi.EnvironmentVariables["STANDIN_WINDOWS"] = this.Windows;
             using (Process p = Process.Start(psi))
             {
                 string output = p.StandardOutput.ReadToEnd();
