@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace KbdUtil.Tests
@@ -24,6 +26,22 @@ namespace KbdUtil.Tests
             new HelperFunc().ProcessCommand(command, out path, out args);
             Assert.Equal(expectedPath, path);
             Assert.Equal(" -new", args);
+        }
+    
+        [Fact]
+        public void XmlLookupMatchesTheLanguageIgnoringCase()
+        {
+            SimpleXmlParser parser = new SimpleXmlParser(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, COMMON.XMLFILE));
+            Assert.StartsWith("La suppression", parser.NavigateLangCountry(COMMON.LANGXPATH, "fr_ca", COMMON.WARNINGNODE));
+            Assert.Equal("", parser.NavigateLangCountry(COMMON.LANGXPATH, "DE", COMMON.WARNINGNODE));
+        }
+
+        [Fact]
+        public void XmlLookupOnAMissingFileGivesEnUsOrNothing()
+        {
+            SimpleXmlParser parser = new SimpleXmlParser("missing.xml");
+            Assert.Equal("EN_US", parser.NavigateLangCountry(COMMON.LANGXPATH, "FR_CA", COMMON.LANGCOUNTRYNODE));
+            Assert.Equal("", parser.NavigateLangCountry(COMMON.LANGXPATH, "FR_CA", COMMON.MUTEONNODE));
         }
     }
 }
