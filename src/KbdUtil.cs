@@ -182,10 +182,10 @@ namespace KbdUtil
             string cycle = String.Empty;
             RegistryKey regKey = Registry.LocalMachine;
 
-            // Reads only the 32-bit registry path, while SetCycleParameter writes under
-            // Wow6432Node on 64-bit systems.
+            // Reads the key that SetCycleParameter writes: under Wow6432Node on 64-bit systems.
+            string hpoobeKey = this._is64Bit ? COMMON.KBDLC64_REGISTRY_KEY : COMMON.KBDLC_REGISTRY_KEY;
             ReadRegistryStringValue(regKey,
-                                    "Software\\MELLADOR\\Pavilion\\Keyboard\\1.0\\HPOOBE\\",
+                                    hpoobeKey,
                                     "Cycle",
                                     out cycle);
             if (cycle != String.Empty)
@@ -195,7 +195,7 @@ namespace KbdUtil
             string type_code = String.Empty;
 
             ReadRegistryStringValue(regKey,
-                                    "Software\\MELLADOR\\Pavilion\\Keyboard\\1.0\\HPOOBE\\",
+                                    hpoobeKey,
                                     "PC_Type",
                                     out type_code);
             if (type_code != String.Empty)

@@ -28,6 +28,20 @@ namespace KbdUtil.Tests
             }
         }
 
+        [Theory]
+        [InlineData("x86", HPOOBE)]
+        [InlineData("AMD64", HPOOBE64)]
+        public void HpClubHandsOnTheCycleAndBrand(string arch, string key)
+        {
+            using (StandInWindows w = new StandInWindows { Arch = arch, Lang = "en_US.UTF-8" })
+            {
+                Assert.EndsWith("&bd=&c=\n", w.Run("/HPCLUB"));
+                w.Set(StandInWindows.HKLM, key, "PC_Type", "desktop");
+                w.Run("/CYCLE", "90");
+                Assert.Equal("launch: http://redirect.vendor.example/svs/rdr?TYPE=4&s=hpclub&tp=keyboard&pf=cndt&locale=en_us&bd=desktop&c=90\n", w.Run("/HPCLUB"));
+            }
+        }
+
         static string[] Clients(StandInWindows w, string clients)
         {
             string[] programs = new string[2];
