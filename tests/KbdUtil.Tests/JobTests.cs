@@ -114,26 +114,16 @@ namespace KbdUtil.Tests
         }
 
         [Fact]
-        public void SearchOpensTheUsersScopeWithoutSearchTerms()
-        {
-            using (StandInWindows w = new StandInWindows())
-            {
-                w.Set(StandInWindows.HKCU, SCOPES, "DefaultScope", "{User}");
-                w.Set(StandInWindows.HKCU, SCOPES + @"\{User}", "URL", "http://user.example/?q={searchTerms}&ie=utf-8");
-                w.Set(StandInWindows.HKLM, SCOPES, "DefaultScope", "{Machine}");
-                w.Set(StandInWindows.HKLM, SCOPES + @"\{Machine}", "URL", "http://machine.example/?q={searchTerms}");
-                Assert.Equal("launch: http://user.example/?q=&ie=utf-8\n", w.Run("/SEARCH"));
-            }
-        }
-
-        [Fact]
-        public void SearchFallsBackToTheMachineScope()
+        public void SearchOpensTheUsersScopeElseTheMachinesWithoutSearchTerms()
         {
             using (StandInWindows w = new StandInWindows())
             {
                 w.Set(StandInWindows.HKLM, SCOPES, "DefaultScope", "{Machine}");
                 w.Set(StandInWindows.HKLM, SCOPES + @"\{Machine}", "URL", "http://machine.example/?q={searchTerms}");
                 Assert.Equal("launch: http://machine.example/?q=\n", w.Run("/SEARCH"));
+                w.Set(StandInWindows.HKCU, SCOPES, "DefaultScope", "{User}");
+                w.Set(StandInWindows.HKCU, SCOPES + @"\{User}", "URL", "http://user.example/?q={searchTerms}&ie=utf-8");
+                Assert.Equal("launch: http://user.example/?q=&ie=utf-8\n", w.Run("/SEARCH"));
             }
         }
 
