@@ -95,6 +95,7 @@ namespace KbdUtil
 					{
 					}
 				}
+				process.Dispose();
 			}
 			// Returns 1 if at least one process was killed, otherwise 0.
 			return found;
@@ -152,10 +153,10 @@ namespace KbdUtil
 			string registryValueValue = string.Empty;
 			try
 			{
-				RegistryKey q = Registry.LocalMachine.OpenSubKey(registryKey);
 				// A missing key makes OpenSubKey return null and the cast of a non-string value
 				// throws; both end in the catch and yield an empty string.
-				registryValueValue = (string)q.GetValue(registryValueName);
+				using (RegistryKey q = Registry.LocalMachine.OpenSubKey(registryKey))
+					registryValueValue = (string)q.GetValue(registryValueName);
 			}
 			catch (Exception )
 			{
@@ -173,9 +174,9 @@ namespace KbdUtil
 
 			// Keeps the path through ".exe" plus one closing quote when the command starts with a
 			// quote. Example: "\"C:\\a\\b.exe\" -x" gives "\"C:\\a\\b.exe\"" and " -x". If ".exe"
-			// is absent, IndexOf returns -1 and the cut lands at 3 or 4, so the path is a
-			// meaningless prefix.
-			int exeLoc = command.ToLowerInvariant().IndexOf(".exe") + (autoAddIdExt);
+			// is absent, the whole command is the path.
+			int exeLoc = command.ToLowerInvariant().IndexOf(".exe");
+			exeLoc = exeLoc < 0 ? command.Length : exeLoc + autoAddIdExt;
 			path = command.Substring(0, exeLoc); 
 			args = command.Substring(path.Length, (command.Length - (path.Length)));
 		}

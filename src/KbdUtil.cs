@@ -45,6 +45,7 @@ namespace KbdUtil
 			RegistryKey regKey = Registry.LocalMachine;
 			regKey = regKey.OpenSubKey(@"System\CurrentControlSet\Control\Session Manager\Environment", false);
 			string processorArch = regKey.GetValue("PROCESSOR_ARCHITECTURE").ToString();
+			regKey.Close();
 			// Only "amd64" counts as 64-bit; any other value leaves _is64Bit false, and a missing
 			// key or value throws from the constructor.
 			if (processorArch.ToLowerInvariant().Equals("amd64"))
@@ -384,6 +385,7 @@ namespace KbdUtil
 				if (regKey == null)
 					return false;
 				regKey.SetValue(valueName, value);
+				regKey.Close();
 			}
 			catch(Exception )
 			{
@@ -403,11 +405,11 @@ namespace KbdUtil
 				if (regKey == null)
 					return retVal;
 
-
-				// A missing value yields null rather than an empty string, while the result is
-				// still true.
+				// A missing value leaves an empty string and the result false, so callers fall back.
 				value = (string)regKey.GetValue(valueName);
-				retVal = true;
+				regKey.Close();
+				retVal = value != null;
+				value = value ?? string.Empty;
 			}
 			catch(Exception )	
 			{
@@ -651,6 +653,7 @@ namespace KbdUtil
                             break;
                         }
                     }
+                    regKey.Close();
                 }
             }
 
@@ -672,10 +675,12 @@ namespace KbdUtil
 
             int i = url.IndexOf("{searchTerms}");
             // Removes the "{searchTerms}" placeholder so the search page opens with an empty
-            // query. If no URL was found, IndexOf returns -1 and Substring throws, which
-            // ParseCmdParam swallows.
-            string queryString = url.Substring(i + "{searchTerms}".Length, url.Length - i - "{searchTerms}".Length);
-            url = url.Substring(0, i) + queryString;
+            // query; a URL without it opens as it is.
+            if (i >= 0)
+            {
+                string queryString = url.Substring(i + "{searchTerms}".Length, url.Length - i - "{searchTerms}".Length);
+                url = url.Substring(0, i) + queryString;
+            }
 
             LaunchApp(url, "", "", false);
         }
@@ -718,6 +723,7 @@ namespace KbdUtil
                                     name + @"\shell\open\command\",
                                     "",
                                     out clientPath);
+                            regSubKey.Close();
                             break;
                         }
                     }
@@ -728,6 +734,7 @@ namespace KbdUtil
                                     "",
                                     out clientPath);
                     }
+                    regKey.Close();
                 }
             }
 

@@ -123,7 +123,7 @@ namespace KbdUtil
         public static extern bool ShowWindow(IntPtr hWnd, WindowShowStyle nCmdShow);
 
         [DllImport("user32.dll")]
-        public static extern bool GetClientRect(IntPtr hWnd, ref _RECT lpRect);
+        public static extern bool GetClientRect(IntPtr hWnd, [Out] _RECT lpRect);
 
         /// <summary>
         /// The same string yields the same message id in every process, which lets the launcher and
@@ -196,10 +196,10 @@ namespace KbdUtil
             }
             else if (wp.showCmd == (long)WindowShowStyle.ShowNormal)
             {
-                // For a normal window, the result is true only when the restored rectangle's left,
-                // top and right are all 0.
+                // For a normal window, the restored rectangle must start at 0 and reach the right
+                // and bottom edges of the working area.
                 if (wp.normalPosition.Left == 0 && wp.normalPosition.Top == 0
-                    && wp.normalPosition.Right == 0)
+                    && wp.normalPosition.Right == desktopBounds.Right && wp.normalPosition.Bottom == desktopBounds.Bottom)
                     return true;            	
             }
             return false;

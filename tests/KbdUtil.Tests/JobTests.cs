@@ -110,6 +110,8 @@ namespace KbdUtil.Tests
             using (StandInWindows w = new StandInWindows())
             {
                 Assert.Equal("launch: http://go.microsoft.com/fwlink/?LinkId=68748\n", w.Run("/VISTAIM"));
+                w.Set(StandInWindows.HKLM, @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\MSNMSGR.EXE", "", "");
+                Assert.Equal("launch: http://go.microsoft.com/fwlink/?LinkId=68748\n", w.Run("/VISTAIM"));
             }
         }
 

@@ -55,6 +55,10 @@ namespace KbdUtil.Tests
                 w.Set(StandInWindows.HKLM, @"Software\" + APPPATHS + "PowerStarter", "", recorder);
                 w.Run("/REC");
                 Assert.NotNull(w.Ran(recorder));
+                File.Delete(recorder + ".ran");
+                w.Set(StandInWindows.HKLM, @"Software\" + APPPATHS + "Roxio_Central33.exe", "Path", w.Dir);
+                w.Run("/REC");
+                Assert.NotNull(w.Ran(recorder));
             }
         }
 
