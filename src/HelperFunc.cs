@@ -68,7 +68,6 @@ namespace KbdUtil
 		public int FindAndKillProcess(string processName)
 		{
 			int found = 0;
-			int count = 0;
 			Process[] processes = Process.GetProcesses();
 			for (int i = processes.GetLength(0), j = 0; j < i; j++)
 			{
@@ -87,7 +86,6 @@ namespace KbdUtil
 						if (pName.ToLower().CompareTo(processName.ToLower())== 0)
 						{
 							process.Kill();
-							count++;
 							found = 1;
 						}
 					}

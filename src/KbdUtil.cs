@@ -343,7 +343,6 @@ namespace KbdUtil
 		}
 		public void LaunchMCE()
 		{
-			string path = string.Empty;
 			IntPtr hwnd = _winHelper.FindAWindow("eHome Render Window");
 			hwnd = _winHelper.FindAWindow("Media Center Tray Applet");
 			_winHelper.SendMessages(hwnd, "Media Center Navigate To Page", 0, 1);
@@ -515,7 +514,6 @@ namespace KbdUtil
 										retVal); 
 				}
 
-				retVal = String.Empty;
 				retVal = _xmlParser.NavigateLangCountry("STRINGS/LANG", lang, "MuteOff");
 				if (retVal == String.Empty)
 				{

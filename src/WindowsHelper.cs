@@ -239,7 +239,7 @@ namespace KbdUtil
             string country = string.Empty;
             try
             {
-                uint geoId = (uint)GetUserGeoID(SYSGEOCLASS.GEOCLASS_NATION);
+                uint geoId = GetUserGeoID(SYSGEOCLASS.GEOCLASS_NATION);
                 ushort lLangId = GetUserDefaultLangID();
 
                 StringBuilder sbCountry = new StringBuilder(256);
