@@ -153,8 +153,8 @@ namespace KbdUtil
 			{
 				// A missing key makes OpenSubKey return null and the cast of a non-string value
 				// throws; both end in the catch and yield an empty string.
-				using (RegistryKey q = Registry.LocalMachine.OpenSubKey(registryKey))
-					registryValueValue = (string)q.GetValue(registryValueName);
+				using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(registryKey))
+					registryValueValue = (string)regKey.GetValue(registryValueName);
 			}
 			catch (Exception )
 			{
@@ -164,17 +164,17 @@ namespace KbdUtil
 
 		public void ProcessCommand(string command, out string path, out string args)
 		{
-            int autoAddIdExt = 4;
+            int exeEndOffset = 4;
             if (command[0] == '\"')
             {
-                autoAddIdExt = 5;
+                exeEndOffset = 5;
             }
 
 			// Keeps the path through ".exe" plus one closing quote when the command starts with a
 			// quote. Example: "\"C:\\a\\b.exe\" -x" gives "\"C:\\a\\b.exe\"" and " -x". If ".exe"
 			// is absent, the whole command is the path.
 			int exeLoc = command.ToLowerInvariant().IndexOf(".exe");
-			exeLoc = exeLoc < 0 ? command.Length : exeLoc + autoAddIdExt;
+			exeLoc = exeLoc < 0 ? command.Length : exeLoc + exeEndOffset;
 			path = command.Substring(0, exeLoc); 
 			args = command.Substring(path.Length, (command.Length - (path.Length)));
 		}

@@ -179,7 +179,7 @@ namespace KbdUtil
 
         public void SetHPClubUrl()
         {
-            Redirector _r = new Redirector();
+            Redirector redirector = new Redirector();
             string cycle = String.Empty;
             RegistryKey regKey = Registry.LocalMachine;
 
@@ -191,7 +191,7 @@ namespace KbdUtil
                                     out cycle);
             if (cycle != String.Empty)
             {
-                _r.Cycle = cycle;
+                redirector.Cycle = cycle;
             }
             string type_code = String.Empty;
 
@@ -201,14 +201,14 @@ namespace KbdUtil
                                     out type_code);
             if (type_code != String.Empty)
             {
-                _r.Brand = type_code;
+                redirector.Brand = type_code;
             }
 
             // Needs _locale to be set beforehand, so GetLocaleInformation must run first.
-            _r.Locale = _locale.ToLowerInvariant();
+            redirector.Locale = _locale.ToLowerInvariant();
             
 
-            string path = _r.Url;
+            string path = redirector.Url;
             if (path != String.Empty)
             {
                 LaunchApp(path, "", "", false);
